@@ -39,7 +39,7 @@ namespace ErmClassLibrary
             // GARMERIO_DIR must be set; every log and pm2 path below is built from it.
             _localDir = Environment.GetEnvironmentVariable("GARMERIO_DIR");
 
-            LogHelper.SetLogFile(Path.Combine(_localDir, "Logs", "ERMService.log"));
+            LogHelper.SetLogFile(Path.Combine(_localDir, "logs", "ERMService.log"));
             LogHelper.SetPrintCallback(null);
             StartErm();
         }
@@ -133,7 +133,7 @@ namespace ErmClassLibrary
         private void StartApplicationLogSizeWatcher()
         {
             ApplicationLogSizeMonitorWatcher = new FileSystemWatcher();
-            ApplicationLogSizeMonitorWatcher.Path = _localDir + "\\logs\\";
+            ApplicationLogSizeMonitorWatcher.Path = Path.Combine(_localDir, "logs");
             // LastWrite fires many times while a file grows, so the size handler can run
             // repeatedly.
             ApplicationLogSizeMonitorWatcher.NotifyFilter = NotifyFilters.LastWrite;
@@ -336,12 +336,12 @@ namespace ErmClassLibrary
                 {
                     LogHelper.LogInfoMessage("Adding file: " + logPath + " to archive");
 
-                    // Takes the 10 characters after the first underscore, the yyyy-MM-dd date from
-                    // the rotation name, so all logs of one day go into one zip. An underscore in
-                    // the folder path would shift this.
-                    string fileStampEnd = logPath.Substring(logPath.IndexOf("_") + 1, 10);
-                    string cmdArgument = string.Format("/C 7z.exe -tzip a logs\\Garmerio-Home_{0} \"{1}\"", fileStampEnd, logPath);
-                    // Runs through CMD in _localDir, so the relative logs\ path and 7z.exe resolve
+                    // Takes the 10 characters after the first underscore of the file name, the
+                    // yyyy-MM-dd date from the rotation name, so all logs of one day go into one zip.
+                    string logName = Path.GetFileName(logPath);
+                    string fileStampEnd = logName.Substring(logName.IndexOf("_") + 1, 10);
+                    string cmdArgument = string.Format("/C 7z.exe -tzip a {0} \"{1}\"", Path.Combine("logs", "Garmerio-Home_" + fileStampEnd), logPath);
+                    // Runs through CMD in _localDir, so the relative logs path and 7z.exe resolve
                     // from there.
                     cmdHelper.ExecuteCommand(cmdArgument);
 
@@ -364,6 +364,9 @@ namespace ErmClassLibrary
                 if (fileSystemEvent.ChangeType == WatcherChangeTypes.Changed &&
                     fileSystemEvent.Name == "Garmerio-Home.log")
                 {
+                    // Mono raises these events on several threads at once; one check and rotation
+                    // at a time keeps them from sharing _cmdHelper, as Windows' one-by-one events do.
+                    lock (_cmdHelper)
                     // 10000000 bytes is the threshold, a decimal 10 MB.
                     if(new FileInfo(fileSystemEvent.FullPath).Length > 10000000) // 10 MB
                     {
@@ -466,7 +469,7 @@ namespace ErmClassLibrary
             _cmdHelper.ExecuteCommand(pm2path, "delete all --no-color", pm2workingDir);
             // The path is relative to the bundle working directory, so the file lives in
             // _localDir.
-            _cmdHelper.ExecuteCommand(pm2path, "reload ..\\ecosystem.config.js --no-color", pm2workingDir);
+            _cmdHelper.ExecuteCommand(pm2path, "reload " + Path.Combine("..", "ecosystem.config.js") + " --no-color", pm2workingDir);
             _cmdHelper.ExecuteCommand(pm2path, "list --no-color", pm2workingDir);
             _cmdHelper.ExecuteCommand(pm2path, "start all", pm2workingDir);
         }
