@@ -41,7 +41,7 @@ namespace Tests
             string install = Create();
             foreach (string dir in new[] { "logs", "liso_files", "bundle", "mongodb/log" })
                 Directory.CreateDirectory(Path.Combine(install, dir));
-            foreach (string file in new[] { "ecosystem.config.js", "bundle/app.js", "7z.exe" })
+            foreach (string file in new[] { "ecosystem.config.js", "bundle/app.js", "7z.exe", "crypto.exe" })
                 File.Copy(Path.Combine(Stubs, file), Path.Combine(install, file));
             File.Copy(AppDomain.CurrentDomain.SetupInformation.ConfigurationFile, Path.Combine(install, "ErmService.exe.config"));
             return install;
