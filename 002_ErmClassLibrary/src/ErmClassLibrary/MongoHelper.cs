@@ -36,7 +36,7 @@ namespace ErmClassLibrary
             // Replica set port
             string port = _mongoEndpoint.Split(':')[1].Trim();
             // Get MongoDb console path
-            CmdHelper cmdHelper = new CmdHelper(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles), "mongosh", "mongosh.exe"));
+            CmdHelper cmdHelper = new CmdHelper(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles), "mongosh", "mongosh.exe"), string.Empty);
             
             // The admin user must exist before UpdateConfig turns on authorization, because it is
             // created with an unauthenticated shell call.
@@ -99,7 +99,7 @@ namespace ErmClassLibrary
 
             // Set the path to mongodump.exe (is in a different directory for Mongo versions 4.4+)
             CmdHelper helper = new CmdHelper(dbVersion < 4.4 ? Path.Combine(dbInstallFolder, "mongodump.exe") :
-                Path.Combine(Directory.GetParent(Directory.GetParent(Directory.GetParent(MongoBinDir).FullName).FullName).FullName, "Tools", "100", "bin", "mongodump.exe"));
+                Path.Combine(Directory.GetParent(Directory.GetParent(Directory.GetParent(MongoBinDir).FullName).FullName).FullName, "Tools", "100", "bin", "mongodump.exe"), string.Empty);
 
             // Execute the command
             helper.ExecuteCommand(
@@ -530,7 +530,7 @@ namespace ErmClassLibrary
             var isMongoResponding = false;
             if (isMongoUp)
             {
-                CmdHelper cmdHelper = new CmdHelper(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles), "mongosh", "mongosh.exe"));
+                CmdHelper cmdHelper = new CmdHelper(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles), "mongosh", "mongosh.exe"), string.Empty);
                 // Responding means the ping printed exactly "1" when authenticated as the given
                 // user.
                 isMongoResponding = (ExecuteMongoDbCommand(cmdHelper, dbName, dbUser, dbPassword, $"db.runCommand({{ ping: 1 }}).ok", "").Trim() == "1");              
