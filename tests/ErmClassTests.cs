@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using ErmClassLibrary;
 using Xunit;
@@ -68,6 +69,12 @@ namespace Tests
             WaitFor(() => File.Exists(zip) && Directory.GetFiles(logs, "Garmerio-Home_*.log").Length == 0, "rotated log zipped");
             using (ZipArchive archive = ZipFile.OpenRead(zip))
                 Assert.Contains(archive.Entries, entry => entry.Name.StartsWith("Garmerio-Home_" + DateTime.Now.ToString("yyyy-MM-dd_")));
+
+            // The nightly rotation, with no mongosh to rotate MongoDB's log and a damaged archive that
+            // 7z can't add to: neither failure escapes the timer's callback, and the rotated log stays.
+            File.WriteAllText(zip, "damaged");
+            typeof(ErmClass).GetMethod("MidnightRotation", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(erm, null);
+            Assert.Single(Directory.GetFiles(logs, "Garmerio-Home_*.log"));
 
             int[] pm2AndApp = new[] { "pm2.pid", "pids/Garmerio-Home-0.pid" }.Select(file => int.Parse(File.ReadAllText(Path.Combine(install, ".pm2", file)))).ToArray();
             Assert.All(pm2AndApp, pid => Assert.True(IsRunning(pid)));

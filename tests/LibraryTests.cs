@@ -16,6 +16,7 @@ namespace Tests
             var cmdHelper = new CmdHelper("sh", string.Empty);
             Assert.Equal("out", cmdHelper.ExecuteCommandWithOutput("-c \"echo out; echo err >&2; exit 3\""));
             Assert.Equal(3, cmdHelper.ExitCode());
+            Assert.Equal("a" + Environment.NewLine + "b", cmdHelper.ExecuteCommandWithOutput("-c \"echo a; echo b\""));
             Assert.Equal("err", cmdHelper.ExecuteCommandWithOutput("-c \"echo err >&2\""));
             Assert.Equal(0, cmdHelper.ExitCode());
         }
@@ -38,6 +39,18 @@ namespace Tests
             Assert.Single(printed);
             Assert.Contains(" : to the file", File.ReadAllText(logFile));
             Assert.Equal(2, File.ReadAllLines(logFile).Length);
+
+            // A log file that can't be written, and an event log store that can't be either.
+            LogHelper.SetLogFile(Path.GetDirectoryName(logFile));
+            Environment.SetEnvironmentVariable("MONO_EVENTLOG_TYPE", "local:" + Path.Combine(logFile, "eventlog"));
+            try
+            {
+                LogHelper.LogInfoMessage("dropped");
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("MONO_EVENTLOG_TYPE", null);
+            }
         }
 
         [Fact]

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.Text;
 
@@ -43,7 +44,7 @@ namespace ErmClassLibrary
 
         /// <summary>
         /// All three streams are redirected and shell execution is off, which .NET requires for
-        /// redirection; stdin is redirected but never written.
+        /// redirection; stdin is redirected but never written, and closed once the process starts.
         /// </summary>
         public CmdHelper(string fileName, string arguments)
         {
@@ -103,19 +104,22 @@ namespace ErmClassLibrary
         }
 
         /// <summary>
-        /// Returns stderr then stdout. Lines are appended without separators, so multi-line output
-        /// arrives joined into one string.
+        /// Returns stderr then stdout, each with its lines joined by new lines.
         /// </summary>
         private string[] ProcessCommand(int timeout)
         {
-            StringBuilder stdErrStr = new StringBuilder();
-            StringBuilder stdOutStr = new StringBuilder();
+            List<string> stdErrLines = new List<string>();
+            List<string> stdOutLines = new List<string>();
 
-            DataReceivedEventHandler errorReceived = new DataReceivedEventHandler((sender, e) => stdErrStr.Append(e.Data));
-            DataReceivedEventHandler outputReceived = new DataReceivedEventHandler((sender, e) => stdOutStr.Append(e.Data));
+            // Data is null once a stream ends.
+            DataReceivedEventHandler errorReceived = new DataReceivedEventHandler((sender, e) => { if (e.Data != null) stdErrLines.Add(e.Data); });
+            DataReceivedEventHandler outputReceived = new DataReceivedEventHandler((sender, e) => { if (e.Data != null) stdOutLines.Add(e.Data); });
             CurrentProcess.ErrorDataReceived += errorReceived;
             CurrentProcess.OutputDataReceived += outputReceived;
             CurrentProcess.Start();
+            // Nothing is ever written to stdin, so it is closed at once and a program that reads it
+            // sees its end instead of waiting.
+            CurrentProcess.StandardInput.Close();
             CurrentProcess.BeginErrorReadLine();
             CurrentProcess.BeginOutputReadLine();            
             // On timeout this just returns and leaves the process running; the exit code is then
@@ -130,7 +134,7 @@ namespace ErmClassLibrary
             // call's buffers.
             CurrentProcess.ErrorDataReceived -= errorReceived;
             CurrentProcess.OutputDataReceived -= outputReceived;
-            return new[] { stdErrStr.ToString(), stdOutStr.ToString() };
+            return new[] { string.Join(Environment.NewLine, stdErrLines), string.Join(Environment.NewLine, stdOutLines) };
         }
 
         public void ExecuteCommand()

@@ -301,28 +301,35 @@ namespace ErmClassLibrary
 
         private void MongoDbLogRotation()
         {
-            MongoHelper mongo = new MongoHelper(false);
-            string endpoint = ConfigurationManager.AppSettings["MongoDbEndpoint"];
-            if (mongo.IsDatabaseRemote(endpoint))
+            try
             {
-                LogHelper.LogInfoMessage("Remote database detected. Skipping log rotation!");
-                return;
+                MongoHelper mongo = new MongoHelper(false);
+                string endpoint = ConfigurationManager.AppSettings["MongoDbEndpoint"];
+                if (mongo.IsDatabaseRemote(endpoint))
+                {
+                    LogHelper.LogInfoMessage("Remote database detected. Skipping log rotation!");
+                    return;
+                }
+
+                LogHelper.LogInfoMessage("Starting MongoDB log rotation");
+
+                Crypto crypto = new Crypto(_localDir);
+                crypto.SetCredentialsPath(Path.Combine(_localDir, "liso_files", "dbkey.asc"), Path.Combine(_localDir, "liso_files", "admindb.asc"));
+                // Uses admindb.asc with the admin account, not the application credentials
+                // GetMongoDatabase reads.
+                string password = Uri.UnescapeDataString(crypto.DecryptPassword());
+
+                string mongoShell = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles), "mongosh", "mongosh.exe");
+                CmdHelper cmdHelper = new CmdHelper(mongoShell, string.Empty);
+                cmdHelper.ExecuteCommand(string.Format("-u {0} -p {1} --eval \"db.adminCommand( {{ logRotate : 1 }} )\"", "garmerio_admin", CmdHelper.QuoteArgument(password)));
+                cmdHelper.CurrentProcess.Close();
+
+                LogHelper.LogInfoMessage("MongoDB log rotation finished");
             }
-
-            LogHelper.LogInfoMessage("Starting MongoDB log rotation");
-
-            Crypto crypto = new Crypto(_localDir);
-            crypto.SetCredentialsPath(Path.Combine(_localDir, "liso_files", "dbkey.asc"), Path.Combine(_localDir, "liso_files", "admindb.asc"));
-            // Uses admindb.asc with the admin account, not the application credentials
-            // GetMongoDatabase reads.
-            string password = Uri.UnescapeDataString(crypto.DecryptPassword());
-
-            string mongoShell = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles), "mongosh", "mongosh.exe");
-            CmdHelper cmdHelper = new CmdHelper(mongoShell, string.Empty);
-            cmdHelper.ExecuteCommand(string.Format("-u {0} -p {1} --eval \"db.adminCommand( {{ logRotate : 1 }} )\"", "garmerio_admin", CmdHelper.QuoteArgument(password)));
-            cmdHelper.CurrentProcess.Close();
-
-            LogHelper.LogInfoMessage("MongoDB log rotation finished");
+            catch (Exception exception)
+            {
+                LogHelper.LogErrorMessage(exception);
+            }
         }
 
         private void ZipApplicationLogs()
@@ -345,9 +352,12 @@ namespace ErmClassLibrary
                     // from there.
                     cmdHelper.ExecuteCommand(cmdArgument);
 
-                    // The log is deleted right after the 7z call; the archive's result is not
-                    // checked.
-                    System.IO.File.Delete(logPath);
+                    // The log is deleted only once 7z has archived it; else it stays for the next
+                    // zip run.
+                    if (cmdHelper.ExitCode() == 0)
+                    {
+                        System.IO.File.Delete(logPath);
+                    }
                 }
               
             }
@@ -410,8 +420,8 @@ namespace ErmClassLibrary
             int bufferSize = 1024 * 1024;
             // ReadWrite sharing on both files lets pm2 keep writing while the copy runs.
             using (FileStream fileStream = new FileStream(outputFilePath, FileMode.OpenOrCreate, FileAccess.Write, FileShare.ReadWrite))
+            using (FileStream fs = new FileStream(inputFilePath, FileMode.Open, FileAccess.ReadWrite, FileShare.ReadWrite))
             {
-                FileStream fs = new FileStream(inputFilePath, FileMode.Open, FileAccess.ReadWrite, FileShare.ReadWrite);
                 // Presizes the target; OpenOrCreate does not truncate, and this also cuts any
                 // longer leftover file down to size.
                 fileStream.SetLength(fs.Length);

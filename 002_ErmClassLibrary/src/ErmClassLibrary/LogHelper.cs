@@ -50,17 +50,26 @@ namespace ErmClassLibrary
                 if (string.IsNullOrWhiteSpace(_logFile))
                     return;
 
-                // The file is opened and closed for each message; concurrent timer callbacks can
-                // collide here and fall into the event-log path.
-                StreamWriter tw = File.Exists(_logFile) ? File.AppendText(_logFile) : File.CreateText(_logFile);
-                tw.WriteLine(FormatMessage(message));
-                tw.WriteLine("==========================================");
-                tw.Close();
+                // The file is opened and closed for each message, also when a write fails; concurrent
+                // timer callbacks can collide here and fall into the event-log path.
+                using (StreamWriter tw = File.Exists(_logFile) ? File.AppendText(_logFile) : File.CreateText(_logFile))
+                {
+                    tw.WriteLine(FormatMessage(message));
+                    tw.WriteLine("==========================================");
+                }
             }
             catch (Exception exception)
             {
                 string errorMessage = string.Format("{0}{1}{2}", exception.Message, Environment.NewLine, exception.StackTrace);
-                LogEventLog(errorMessage);
+                try
+                {
+                    LogEventLog(errorMessage);
+                }
+                catch (Exception)
+                {
+                    // With the event log out of reach too, the message is dropped rather than
+                    // failing the caller.
+                }
             }
         }
 
@@ -86,8 +95,8 @@ namespace ErmClassLibrary
                 eventLog.Source = "GarmerioHomeService";
                 if (!EventLog.SourceExists(eventLog.Source))
                 {
-                    // Creating an event source needs administrative rights; a failure here is not
-                    // caught.
+                    // Creating an event source needs administrative rights; a failure here is caught
+                    // by LogInfoMessage.
                     EventLog.CreateEventSource(eventLog.Source, "Application");
                 }
                 eventLog.WriteEntry(FormatMessage(message), EventLogEntryType.Error);

@@ -69,23 +69,23 @@ namespace ErmClassLibrary
                         foreach (var dir in Directory.GetDirectories(searchFolder))
                         {
                             // Only subfolders are searched recursively, so one access-denied
-                            // folder aborts just that subtree's search and the catch moves on to
-                            // the next path.
-                            searchResults.AddRange(Directory.GetFiles(dir, "mongod.exe", SearchOption.AllDirectories));
+                            // folder aborts just that subtree's search and the loop moves on to
+                            // the next subfolder.
+                            try
+                            {
+                                searchResults.AddRange(Directory.GetFiles(dir, "mongod.exe", SearchOption.AllDirectories));
+                            }
+                            catch (UnauthorizedAccessException)
+                            {
+                            }
                         }
 
-                        if (searchResults != null && searchResults.FirstOrDefault() != null)
+                        // The first match of the right version is taken; the folder is skipped when
+                        // none fits.
+                        var mongodPath = searchResults.FirstOrDefault(file => FileVersionInfo.GetVersionInfo(file).FileVersion.StartsWith(mongoDbVersion));
+                        if (mongodPath != null)
                         {
-                            var myFileVersionInfo = FileVersionInfo.GetVersionInfo(searchResults.First());
-                            // Only the first match is version-checked; when it is the wrong
-                            // version the whole folder is skipped, even if another match would
-                            // fit.
-                            if (!myFileVersionInfo.FileVersion.StartsWith(mongoDbVersion))
-                            {
-                                continue;
-                            }
-
-                            searchResult = Path.GetDirectoryName(searchResults.First());
+                            searchResult = Path.GetDirectoryName(mongodPath);
                             break;
                         }
                     }

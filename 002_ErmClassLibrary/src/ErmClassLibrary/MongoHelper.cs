@@ -16,6 +16,9 @@ namespace ErmClassLibrary
         // Properties
         public string MongoBinDir { get; set; }
 
+        // The admin user, who is stored in the admin database; EnsureAdminUser sets the given name.
+        private string adminUser = "garmerio_admin";
+
         public MongoHelper(bool checkForFolder = false)
         {
             if (checkForFolder)
@@ -94,7 +97,8 @@ namespace ErmClassLibrary
             var mongoConfigFile = dbVersion < 4.2 ? Path.Combine(Directory.GetParent(dbInstallFolder).FullName, "mongo.config") : Path.Combine(dbInstallFolder, "mongod.cfg");
 
             // Determine whether we need to start MongoDB
-            if (!IsMongoUpAndResponding(dbInstallFolder, dbUser, dbPassword, dbName) || dbInstallFolder != MongoBinDir)
+            bool startMongoProcess = !IsMongoUpAndResponding(dbInstallFolder, dbUser, dbPassword, dbName) || dbInstallFolder != MongoBinDir;
+            if (startMongoProcess)
                 StartMongoProcess(dbInstallFolder, mongoConfigFile, dbUser, dbPassword, dbName);
 
             // Set the path to mongodump.exe (is in a different directory for Mongo versions 4.4+)
@@ -106,8 +110,9 @@ namespace ErmClassLibrary
                 $" --username={QuoteArgument(dbUser)} --password={QuoteArgument(dbPassword)} --db={dbName} --authenticationDatabase={dbName} --out=\"{outputDirectory}\" --quiet",
                 600000);
 
-            // Stop MongoDB process
-            StopMongoProcess();
+            // Stop the MongoDB process started above; a running service's server is left running
+            if (startMongoProcess)
+                StopMongoProcess();
         }
 
         /// <summary>
@@ -323,6 +328,7 @@ namespace ErmClassLibrary
         /// </summary>
         private string EnsureAdminUser(CmdHelper cmdHelper, string adminUsername, string adminPassword)
         {
+            adminUser = adminUsername;
             var hasAdmin = CheckIfUserExists(cmdHelper, "admin", adminUsername, adminPassword);
 
             if (!hasAdmin)
@@ -330,7 +336,7 @@ namespace ErmClassLibrary
                 // These calls are made without credentials because authorization has not been
                 // enabled yet.
                 ExecuteMongoDbCommand(cmdHelper, "admin", "db.getMongo().setReadPref('primaryPreferred')", "Set read preference");
-                ExecuteMongoDbCommand(cmdHelper, "admin", $"db.createUser({{ user: 'garmerio_admin', pwd: '{EscapeJsString(adminPassword)}', roles: [ {{ role: 'root', db: 'admin' }} ] }})", "Create admin user");
+                ExecuteMongoDbCommand(cmdHelper, "admin", $"db.createUser({{ user: '{EscapeJsString(adminUsername)}', pwd: '{EscapeJsString(adminPassword)}', roles: [ {{ role: 'root', db: 'admin' }} ] }})", "Create admin user");
                 // Checked again by logging in as the user, so success also proves the password
                 // works.
                 hasAdmin = CheckIfUserExists(cmdHelper, "admin", adminUsername, adminPassword);
@@ -454,7 +460,7 @@ namespace ErmClassLibrary
             }
             // The admin user is stored in the admin database, so it authenticates there whatever
             // database the command targets.
-            string authenticationDatabase = username == "garmerio_admin" ? "admin" : database; 
+            string authenticationDatabase = username == adminUser ? "admin" : database; 
             var result = cmdHelper.ExecuteCommandWithOutput($"{database} --username {QuoteArgument(username)} --password {QuoteArgument(password)} --authenticationDatabase {authenticationDatabase} --quiet --eval \"{command}\"");
             if (!String.IsNullOrEmpty(commandInfo)) 
             {
