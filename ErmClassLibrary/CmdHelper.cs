@@ -194,9 +194,9 @@ namespace ErmClassLibrary
                 CurrentProcess.StartInfo.WorkingDirectory = workingDirectory;
             }
 
-            // Code page 65001 is UTF-8. This is set on the shared StartInfo and remains in effect
-            // for later calls on this instance.
-            CurrentProcess.StartInfo.StandardOutputEncoding = System.Text.Encoding.GetEncoding(65001); // UTF-8
+            // UTF-8 is set on the shared StartInfo and remains in effect for later calls on this
+            // instance.
+            CurrentProcess.StartInfo.StandardOutputEncoding = Encoding.UTF8;
 
             var output = ProcessCommand(timeout);
             if (readOutput)

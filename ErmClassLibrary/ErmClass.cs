@@ -107,7 +107,7 @@ namespace ErmClassLibrary
             // Time left until about the next midnight, ignoring seconds. At 22:30 this is 1h 29m,
             // so the first rotation fires at about 23:59.
             TimeSpan midnight = new TimeSpan(((24 - now.Hour) - 1), (60 - now.Minute) - 1, 0);
-            ApplicationLogRotateTimer = new Timer((ApplicationLogRotate) =>
+            ApplicationLogRotateTimer = new Timer((state) =>
             {
                 MidnightRotation();
             }, null, midnight, TimeSpan.Zero);
@@ -116,7 +116,7 @@ namespace ErmClassLibrary
         }
         private void StartLogDeleteTimer()
         {
-            LogDeleteTimer = new Timer((te) =>
+            LogDeleteTimer = new Timer((state) =>
             {
                 LogDelete();
             }, null, TimeSpan.Zero, TimeSpan.FromSeconds(3600));  // 3600 sec, 1 hour
@@ -124,7 +124,7 @@ namespace ErmClassLibrary
 
         private void StartMongoHealthCheckTimer()
         {
-            MongoHealthCheckTimer = new Timer((te) =>
+            MongoHealthCheckTimer = new Timer((state) =>
             {
                 StartMongoServiceIfTerminated();
             }, null, TimeSpan.Zero, TimeSpan.FromSeconds(30));
@@ -192,7 +192,7 @@ namespace ErmClassLibrary
                 LogHelper.LogInfoMessage("Next restart scheduled for: " + nextScheduledRestart.ToString());
 
                 TimeSpan restart = nextScheduledRestart - now;
-                ApplicationWeeklyRestartTimer = new Timer((EHWeeklyRestart) =>
+                ApplicationWeeklyRestartTimer = new Timer((state) =>
                 {
                     LogHelper.LogInfoMessage("Scheduled restart of pm2 started.");
                     System.Threading.Thread.Sleep(2000);
@@ -249,9 +249,9 @@ namespace ErmClassLibrary
 
         private void MidnightRotation()
         {
-            // A period of -1 ms turns off repeating, so the timer fires once again 24 hours from
+            // An infinite period turns off repeating, so the timer fires once again 24 hours from
             // now.
-            ApplicationLogRotateTimer.Change(new TimeSpan(24, 0, 0), new TimeSpan(0, 0, 0, 0, -1));
+            ApplicationLogRotateTimer.Change(new TimeSpan(24, 0, 0), Timeout.InfiniteTimeSpan);
             LogHelper.LogInfoMessage("Nightly log rotation.");
 
             ApplicationLogRotation();
@@ -263,9 +263,9 @@ namespace ErmClassLibrary
         {
             try
             {
-                MongoHelper mongdb = new MongoHelper(false);
+                MongoHelper mongo = new MongoHelper(false);
                 string endpoint = ConfigurationManager.AppSettings["MongoDbEndpoint"];
-                if(!mongdb.IsDatabaseRemote(endpoint))
+                if(!mongo.IsDatabaseRemote(endpoint))
                 {
                     // Prunes the local database's log folder, a "log" directory beside the install
                     // folder; skipped for a remote database.
@@ -407,7 +407,7 @@ namespace ErmClassLibrary
                 string pm2workingDir = Path.Combine(_localDir, "bundle");
                 // After copying, pm2 flush empties the live log, which is how the live file is
                 // truncated.
-                _cmdHelper.ExecuteCommand(pm2path, string.Format("flush"), pm2workingDir);
+                _cmdHelper.ExecuteCommand(pm2path, "flush", pm2workingDir);
             }
             catch (Exception exception)
             {
@@ -419,18 +419,18 @@ namespace ErmClassLibrary
         {
             int bufferSize = 1024 * 1024;
             // ReadWrite sharing on both files lets pm2 keep writing while the copy runs.
-            using (FileStream fileStream = new FileStream(outputFilePath, FileMode.OpenOrCreate, FileAccess.Write, FileShare.ReadWrite))
-            using (FileStream fs = new FileStream(inputFilePath, FileMode.Open, FileAccess.ReadWrite, FileShare.ReadWrite))
+            using (FileStream outputStream = new FileStream(outputFilePath, FileMode.OpenOrCreate, FileAccess.Write, FileShare.ReadWrite))
+            using (FileStream inputStream = new FileStream(inputFilePath, FileMode.Open, FileAccess.ReadWrite, FileShare.ReadWrite))
             {
                 // Presizes the target; OpenOrCreate does not truncate, and this also cuts any
                 // longer leftover file down to size.
-                fileStream.SetLength(fs.Length);
+                outputStream.SetLength(inputStream.Length);
                 int bytesRead = -1;
                 byte[] bytes = new byte[bufferSize];
 
-                while ((bytesRead = fs.Read(bytes, 0, bufferSize)) > 0)
+                while ((bytesRead = inputStream.Read(bytes, 0, bufferSize)) > 0)
                 {
-                    fileStream.Write(bytes, 0, bytesRead);
+                    outputStream.Write(bytes, 0, bytesRead);
                 }
             }
         }
@@ -523,9 +523,7 @@ namespace ErmClassLibrary
                 // The client connects lazily, so bad credentials surface at the first query, not
                 // here.
                 var client = new MongoClient(connectionString);
-                var db = client.GetDatabase(database);
-
-                return db;
+                return client.GetDatabase(database);
             }
             catch (Exception exception)
             {

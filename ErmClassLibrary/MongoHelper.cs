@@ -225,7 +225,7 @@ namespace ErmClassLibrary
             File.WriteAllText(configPath, config);
             // Each edit matches only its exact text, so a missing or already edited section is
             // left unchanged without an error.
-            LogHelper.LogInfoMessage($"Config successfully updated");
+            LogHelper.LogInfoMessage("Config successfully updated");
 
             // mongod reads its config only at startup, so the service is restarted for the edits
             // to apply.

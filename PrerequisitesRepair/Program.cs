@@ -66,7 +66,7 @@ namespace PrerequisitesRepair
 
             if(Directory.Exists(dirPath))
             {
-                Console.WriteLine($"Creating backup of important files!");
+                Console.WriteLine("Creating backup of important files!");
                 CopyFiles(dirPath, newDirPath);
             }
         }
